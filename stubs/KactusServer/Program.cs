@@ -27,8 +27,8 @@ namespace KactusServer
 
         static void Main(string[] args)
         {
-            Start(int.Parse(args[0]));
-            Console.WriteLine("Servidor Kactus de prueba en net.tcp://127.0.0.1:" + args[0] + "/" + typeof(IKRlVisdmWCF).Name);
+            ServiceHost host = Start(int.Parse(args[0]));
+            Console.WriteLine("Servidor Kactus de prueba en " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
 
