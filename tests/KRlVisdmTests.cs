@@ -39,7 +39,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ProgramLogin_EntraConUsuarioYClave_RechazaClaveVacia()
+        public void ProgramLogin_EntraConUsuarioYClave_RechazaClaveVaciaYServidorDetenido()
         {
             KRlVisdm kactus = new KRlVisdm();
             kactus.Set_Appserver("127.0.0.1", port);
@@ -49,6 +49,10 @@ namespace Tests
             Assert.Contains("clave", error);
             Assert.Equal(0, kactus.ProgramLogin(new object[] { "usuario", "clave" }, out datos, out error));
             Assert.Equal(new object[] { "usuario" }, (object[])datos);
+            host.Abort();
+            Assert.NotEqual(0, kactus.ProgramLogin(new object[] { "usuario", "clave" }, out datos, out error));
+            Assert.IsType<object[]>(datos);
+            Assert.NotEqual("", error);
         }
 
         [Fact]

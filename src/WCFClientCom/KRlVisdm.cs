@@ -263,9 +263,9 @@ namespace KRlVisdmBD
             }
             catch (TimeoutException e1)
             {
-                p_data_out = 0;
+                p_data_out = new object[0];
                 p_txtError = e1.Message;
-                return 0;
+                return -1;
             }
             catch (Exception e)
             {
