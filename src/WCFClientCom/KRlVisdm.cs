@@ -2,8 +2,6 @@ using KRlVisdmBD.ServiceReference;
 using System;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using System.ServiceModel.Channels;
-using System.Xml.Serialization;
 using KactusDiscovery;
 
 namespace KRlVisdmBD
@@ -39,7 +37,7 @@ namespace KRlVisdmBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -82,7 +80,7 @@ namespace KRlVisdmBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
 
@@ -118,7 +116,7 @@ namespace KRlVisdmBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, objDatos);
@@ -143,7 +141,7 @@ namespace KRlVisdmBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -168,7 +166,7 @@ namespace KRlVisdmBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -193,7 +191,7 @@ namespace KRlVisdmBD
             {
                 throw new COMException(e.Message);
             }
-            catch (CommunicationException eComm)
+            catch (CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
