@@ -389,8 +389,7 @@ namespace KRlVisdmBD
             try
             {
                 object[] objDatos = (object[])pDataIN;
-                int result = com.GenerarRMT(objDatos);
-                return result;
+                return com.GenerarRMT(objDatos);
             }
             catch (FaultException e)
             {
